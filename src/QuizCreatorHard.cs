@@ -428,7 +428,6 @@ public class QuizCreatorHard : MonoBehaviour
 	void playCorrectSound()
 	{
 		xpAnim.SetActive(false);
-		maxTime = 45f;
 		xp = 0;
 		if (maxTime < 15)
 		{
@@ -438,6 +437,7 @@ public class QuizCreatorHard : MonoBehaviour
 		{
 			xp = Random.Range(40, 50);
 		}
+		maxTime = 45f;
 		xpText.text = "+ " + xp.ToString() + " xp !";
 		xpAnim.SetActive(true);
 

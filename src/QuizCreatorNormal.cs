@@ -574,7 +574,6 @@ public class QuizCreatorNormal : MonoBehaviour
         if (scene.name != "practiceMode")
         {
             xpAnim.SetActive(false);
-            maxTime = 30;
             xp = 0;
             if (maxTime <15)
             {
@@ -584,6 +583,7 @@ public class QuizCreatorNormal : MonoBehaviour
             {
                 xp = UnityEngine.Random.Range(20, 30);
             }
+            maxTime = 30;
             xpText.text = "+ " + xp.ToString() + " xp !";
             xpAnim.SetActive(true);
             // lvl is read before addXp, so setStatusBar can detect a level change by comparing it
