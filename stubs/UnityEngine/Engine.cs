@@ -90,7 +90,7 @@ namespace UnityEngine
             }
             foreach (var parts in File.ReadAllLines(path).Select(line => line.Split(' ')))
             {
-                values[parts[0]] = parts[1] == "int" ? int.Parse(parts[2]) : float.Parse(parts[2], CultureInfo.InvariantCulture);
+                values[parts[0]] = parts[1] == "int" ? (object)int.Parse(parts[2]) : float.Parse(parts[2], CultureInfo.InvariantCulture);
             }
         }
 
