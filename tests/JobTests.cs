@@ -83,16 +83,12 @@ public class JobTests : Playing
     }
 
     [Theory]
-    [InlineData("Easy", 30)]
-    [InlineData("Normal", 30)]
-    [InlineData("Hard", 45)]
-    [InlineData("Expert", 60)]
-    [InlineData("Blank", 30)]
-    public void QuizAsksRewardsAndCounts(string quiz, int clock)
+    [MemberData(nameof(Quizzes))]
+    public void QuizAsksRewardsAndCounts(string quiz)
     {
         Open(quiz);
         Assert.Matches(Shape[quiz], Question());
-        Assert.Equal(clock.ToString(), Shown("timerText"));
+        Assert.Equal(Clock[quiz].ToString(), Shown("timerText"));
         string right = Assert.Single(Right());
         Sounds();
         Do(Wrong());
@@ -107,6 +103,11 @@ public class JobTests : Playing
         Assert.False(On("correctAnim"));
         Assert.Matches(Shape[quiz], Question());
         Assert.Single(Right());
+        Sounds();
+        Do("wait " + Clock[quiz]);
+        Assert.Contains("sound: wrong", Sounds());
+        Assert.Equal(2, PlayerPrefs.GetInt(quiz + "Wrong"));
+        Assert.InRange(int.Parse(Shown("timerText")), Clock[quiz] - 2, Clock[quiz]);
     }
 
     [Fact]

@@ -21,6 +21,14 @@ public abstract class Playing : IDisposable
         ["Blank"] = @"^\d{1,2}[-+x/]\?=\d{1,2}$",
     };
 
+    /// <summary>What each quiz's clock starts from, and goes back to after a timeout.</summary>
+    protected static readonly Dictionary<string, int> Clock = new Dictionary<string, int>
+    {
+        ["Easy"] = 30, ["Normal"] = 30, ["Hard"] = 45, ["Expert"] = 60, ["Blank"] = 30,
+    };
+
+    public static TheoryData<string> Quizzes => new TheoryData<string>(Shape.Keys);
+
     private readonly TextWriter console = Console.Out;
     private readonly StringWriter output = new StringWriter();
     protected readonly string prefsFile = Path.GetTempFileName();

@@ -13,11 +13,7 @@ public class RuleTests : Playing
     /// question and a second one brings a new one.
     /// </summary>
     [Theory]
-    [InlineData("Easy")]
-    [InlineData("Normal")]
-    [InlineData("Hard")]
-    [InlineData("Expert")]
-    [InlineData("Blank")]
+    [MemberData(nameof(Quizzes))]
     public void QuestionsFollowTheirQuizRules(string quiz)
     {
         Open(quiz);
@@ -39,35 +35,19 @@ public class RuleTests : Playing
         Assert.True(questions.Count > 15);
     }
 
-    [Theory]
-    [InlineData("Easy", 30)]
-    [InlineData("Normal", 30)]
-    [InlineData("Hard", 45)]
-    [InlineData("Expert", 60)]
-    [InlineData("Blank", 30)]
-    public void TimeoutCountsAsWrongAndResetsTheClock(string quiz, int clock)
-    {
-        Open(quiz);
-        Sounds();
-        Do("wait " + clock);
-        Assert.Contains("sound: wrong", Sounds());
-        Assert.Equal(1, PlayerPrefs.GetInt(quiz + "Wrong"));
-        Assert.InRange(int.Parse(Shown("timerText")), clock - 2, clock);
-    }
-
     /// <summary>A right answer with 15 s or more on the clock earns the higher xp, a slower one the lower.</summary>
     [Theory]
-    [InlineData("Easy", 30, 10, 19, 5, 9)]
-    [InlineData("Normal", 30, 20, 29, 10, 19)]
-    [InlineData("Hard", 45, 40, 49, 20, 29)]
-    [InlineData("Expert", 60, 50, 59, 40, 49)]
-    [InlineData("Blank", 30, 40, 49, 20, 29)]
-    public void XpDependsOnTheTimeLeft(string quiz, int clock, int fastLeast, int fastMost, int slowLeast, int slowMost)
+    [InlineData("Easy", 10, 19, 5, 9)]
+    [InlineData("Normal", 20, 29, 10, 19)]
+    [InlineData("Hard", 40, 49, 20, 29)]
+    [InlineData("Expert", 50, 59, 40, 49)]
+    [InlineData("Blank", 40, 49, 20, 29)]
+    public void XpDependsOnTheTimeLeft(string quiz, int fastLeast, int fastMost, int slowLeast, int slowMost)
     {
         Open(quiz);
         Do(Right()[0]);
         Assert.InRange(Xp(), fastLeast, fastMost);
-        Do("wait 1", "wait " + (clock - 15));
+        Do("wait 1", "wait " + (Clock[quiz] - 15));
         Assert.InRange(int.Parse(Shown("timerText")), 12, 14);
         Do(Right()[0]);
         Assert.InRange(Xp(), slowLeast, slowMost);
