@@ -209,7 +209,7 @@ public static class Player
         Set(quiz, "numberIcons", numberIcons);
         Set(quiz, "operatorIcon", operatorIcon);
         Set(quiz, "answerTexts", "ABCD".Select(c => Make("answer" + c).AddComponent<Text>()).ToArray());
-        Set(quiz, "maxTime", (float)maxTime);
+        Set(quiz, "maxTime", maxTime);
         Set(quiz, "newQuestionDelayTime", 1f);
         foreach (string name in new[] { "timerText", "correctAnim", "blackPanel", "sceneSwapIn" })
         {
@@ -218,11 +218,15 @@ public static class Player
         Part(quiz, "sceneSwapOut").SetActive(false);
         if (xp)
         {
-            Part(quiz, "xpText", Part(quiz, "xpAnim")).transform.parent.gameObject.SetActive(false);
+            GameObject xpAnim = Part(quiz, "xpAnim");
+            Part(quiz, "xpText", xpAnim);
+            xpAnim.SetActive(false);
             Part(quiz, "xpStatusBar");
             Part(quiz, "xpStatusText");
             Part(quiz, "levelText");
-            Part(quiz, "lvlText", Part(quiz, "lvlUpGroup")).transform.parent.gameObject.SetActive(false);
+            GameObject lvlUpGroup = Part(quiz, "lvlUpGroup");
+            Part(quiz, "lvlText", lvlUpGroup);
+            lvlUpGroup.SetActive(false);
         }
     }
 
