@@ -146,6 +146,7 @@ public class QuizCreator : MonoBehaviour
 
     void getNumbers()
     {
+        wrongRight = 0;
         // Random.Range with ints excludes the upper bound, so the operator is 1 to 4 and each
         // operand is 1 to 9.
         int selectedOperator = UnityEngine.Random.Range(1, 5);

@@ -135,6 +135,7 @@ public class QuizCreatorBlank : MonoBehaviour
 
     void getNumbers()
     {
+        wrongRight = 0;
         int selectedOperator = UnityEngine.Random.Range(1, 5);
         // Operands are drawn from 1 to 98 because the int upper bound of Random.Range is excluded.
         n1 = UnityEngine.Random.Range(1, 99);

@@ -141,6 +141,7 @@ public class QuizCreatorExpert : MonoBehaviour
     [SerializeField]
     void getNumbers()
     {
+        wrongRight = 0;
         // Random.Range with ints excludes the upper bound, so each operator code is 1 to 4 and
         // each operand is 1 to 98. Codes 1 and 2 are the + and - cases and 3 and 4 are the * and /
         // cases, per the inline comments.
@@ -886,8 +887,8 @@ public class QuizCreatorExpert : MonoBehaviour
         wrongRightCheck();
     }
     /// <summary>
-    /// Two wrong answers on one question bring a new one. The counter is not reset by a correct
-    /// answer or a timeout.
+    /// Two wrong answers on one question bring a new one. getNumbers starts the count again for
+    /// each new question.
     /// </summary>
     void wrongRightCheck()
     {

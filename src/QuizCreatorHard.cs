@@ -121,6 +121,7 @@ public class QuizCreatorHard : MonoBehaviour
 	[SerializeField]
 	void getNumbers()
 	{
+		wrongRight = 0;
 		// The int overload of Random.Range excludes its upper bound, so a is 1 to 4 and each
 		// operand is 1 to 998, always one to three digits as setImages expects.
 		int a = Random.Range(1, 5);

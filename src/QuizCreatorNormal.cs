@@ -196,6 +196,7 @@ public class QuizCreatorNormal : MonoBehaviour
     [SerializeField]
     void getNumbers()
     {
+        wrongRight = 0;
         int op;
         // The upper bound is exclusive, so op is 1..4 (add, subtract, multiply, divide). op also
         // indexes operatorIcon, leaving slot 0 unused.
