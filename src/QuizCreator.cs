@@ -416,6 +416,7 @@ public class QuizCreator : MonoBehaviour
             xp = UnityEngine.Random.Range(10, 20);
         }
         maxTime = 30;
+        timerText.color = Color.blue;
         xpText.text = "+ " + xp.ToString() + " xp !";
         xpAnim.SetActive(true);
         // The level is read before addXp so setStatusBar can tell if this answer caused a

@@ -494,6 +494,7 @@ public class QuizCreatorBlank : MonoBehaviour
             xp = UnityEngine.Random.Range(40, 50);
         }
         maxTime = 30;
+        timerText.color = Color.blue;
         xpText.text = "+ " + xp.ToString() + " xp !";
         xpAnim.SetActive(true);
         // The stored level is read before addXp so setStatusBar can detect a level-up caused by

@@ -122,6 +122,7 @@ public class QuizCreatorExpert : MonoBehaviour
         if(maxTime < 0.5f)
         {
             maxTime = 60;
+            timerText.color = Color.blue;
             playWrongSound();
             getNumbers();
             return;
@@ -858,6 +859,7 @@ public class QuizCreatorExpert : MonoBehaviour
             xp = Random.Range(50, 60);
         }
         maxTime = 60;
+        timerText.color = Color.blue;
         // The level is read before addXp, so setStatusBar can compare it with the stored level
         // afterwards and detect a level-up.
         lvl = PlayerPrefs.GetFloat("CurrentLevel");

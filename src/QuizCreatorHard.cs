@@ -91,8 +91,8 @@ public class QuizCreatorHard : MonoBehaviour
 			}
 		}
 
-		// The colour turns red under 9.5 seconds and goes back to blue only when the clock resets
-		// on timeout.
+		// The colour turns red under 9.5 seconds and goes back to blue when the clock resets for a
+		// new question.
 		if (maxTime < 9.5)
 		{
 			timerText.color = Color.red;
@@ -439,6 +439,7 @@ public class QuizCreatorHard : MonoBehaviour
 			xp = Random.Range(40, 50);
 		}
 		maxTime = 45f;
+		timerText.color = Color.blue;
 		xpText.text = "+ " + xp.ToString() + " xp !";
 		xpAnim.SetActive(true);
 

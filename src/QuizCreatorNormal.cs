@@ -148,6 +148,7 @@ public class QuizCreatorNormal : MonoBehaviour
         if (maxTime < 0.5)
         {
             maxTime = 30;
+            timerText.color = Color.blue;
             playWrongSound();
             getNumbers();
             return;
@@ -585,6 +586,7 @@ public class QuizCreatorNormal : MonoBehaviour
                 xp = UnityEngine.Random.Range(20, 30);
             }
             maxTime = 30;
+            timerText.color = Color.blue;
             xpText.text = "+ " + xp.ToString() + " xp !";
             xpAnim.SetActive(true);
             // lvl is read before addXp, so setStatusBar can detect a level change by comparing it
@@ -609,6 +611,7 @@ public class QuizCreatorNormal : MonoBehaviour
         {
             AudioSource.PlayClipAtPoint(SoundController.instance.correctSound, Vector3.zero, SoundController.instance.soundValue);
             maxTime = 30;
+            timerText.color = Color.blue;
             correctAnim.SetActive(true);
             blackPanel.SetActive(true);
 
