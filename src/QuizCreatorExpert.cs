@@ -497,7 +497,8 @@ public class QuizCreatorExpert : MonoBehaviour
                 n2 = Random.Range(1, 99);
                 while (!isOperationable)
                 {
-                    if (n1 * n2 > 5000)
+                    // A product of 1 leaves no positive difference for the - that follows.
+                    if (n1 * n2 > 5000 || (value2 == 2 && n1 * n2 == 1))
                     {
                         n1 = Random.Range(1, 99);
                         n2 = Random.Range(1, 99);

@@ -4,6 +4,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
+using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 
@@ -108,6 +109,20 @@ public class JobTests : Playing
         Assert.Contains("sound: wrong", Sounds());
         Assert.Equal(2, PlayerPrefs.GetInt(quiz + "Wrong"));
         Assert.InRange(int.Parse(Shown("timerText")), Clock[quiz] - 2, Clock[quiz]);
+    }
+
+    [Fact(Timeout = 20000)]
+    public async Task ExpertSubtractsFromAProductOfOne()
+    {
+        Do("playButton", "sceneButton SelectLevel");
+        // x then -, and both factors drawn as 1, before and in the product's own loop.
+        foreach (int draw in new[] { 3, 2, 1, 1, 1, 1, 1 })
+        {
+            UnityEngine.Random.next.Enqueue(draw);
+        }
+        await Task.Run(() => Do("sceneButton Expert"));
+        Assert.Matches(@"^\d+x\d+-\d+=\?$", Question());
+        Assert.True(int.Parse(Shown(Assert.Single(Right()))) >= 1);
     }
 
     [Fact]

@@ -61,8 +61,11 @@ namespace UnityEngine
     {
         private static readonly System.Random source = new System.Random();
 
+        /// <summary>Draws that a test sets to come first, in order; the rest are random.</summary>
+        public static readonly Queue<int> next = new Queue<int>();
+
         /// <summary>From minInclusive up to, and not including, maxExclusive.</summary>
-        public static int Range(int minInclusive, int maxExclusive) => source.Next(minInclusive, maxExclusive);
+        public static int Range(int minInclusive, int maxExclusive) => next.Count > 0 ? next.Dequeue() : source.Next(minInclusive, maxExclusive);
     }
 
     public static class Debug
