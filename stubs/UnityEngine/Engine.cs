@@ -120,7 +120,7 @@ namespace UnityEngine
     {
         public static void LoadLevel(string name)
         {
-            Host.pendingScene = name;
+            SceneManagement.SceneManager.LoadScene(name);
         }
     }
 
