@@ -441,9 +441,9 @@ public class QuizCreator : MonoBehaviour
 
     /// <summary>
     /// Redraws the xp bar from stored values and shows the level-up panel when the level differs
-    /// from lvl; a equal to 1 means this follows a correct answer.
+    /// from lvl; afterAnswer equal to 1 means this follows a correct answer.
     /// </summary>
-    private void setStatusBar(float lvl, int a)
+    private void setStatusBar(float lvl, int afterAnswer)
     {
         neededXp = PlayerPrefs.GetFloat("NeededXp");
         tokenXp = PlayerPrefs.GetFloat("TokenXp");
@@ -464,7 +464,7 @@ public class QuizCreator : MonoBehaviour
         }
         else
         {
-            if(a == 1)
+            if(afterAnswer == 1)
             {
                 correctAnim.SetActive(true);
                 blackPanel.SetActive(true);

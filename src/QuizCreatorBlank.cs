@@ -537,7 +537,7 @@ public class QuizCreatorBlank : MonoBehaviour
         }
     }
 
-    private void setStatusBar(float lvl, int a)
+    private void setStatusBar(float lvl, int afterAnswer)
     {
         neededXp = PlayerPrefs.GetFloat("NeededXp");
         tokenXp = PlayerPrefs.GetFloat("TokenXp");
@@ -557,7 +557,7 @@ public class QuizCreatorBlank : MonoBehaviour
         }
         else
         {
-            if (a == 1)
+            if (afterAnswer == 1)
             {
                 correctAnim.SetActive(true);
                 blackPanel.SetActive(true);

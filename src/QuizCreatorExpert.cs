@@ -100,7 +100,7 @@ public class QuizCreatorExpert : MonoBehaviour
 
 
         // The starting level is read so the bar shows saved progress. Passing the same level with
-        // a = 0 shows no level-up and schedules nothing.
+        // afterAnswer = 0 shows no level-up and schedules nothing.
         lvl = PlayerPrefs.GetFloat("CurrentLevel");
         setStatusBar(lvl, 0);
     }
@@ -903,11 +903,11 @@ public class QuizCreatorExpert : MonoBehaviour
         }
     }
     /// <summary>
-    /// lvl is the level from before the latest xp gain, and a == 1 means this call follows a
-    /// correct answer. The bar width is the fraction tokenXp / neededXp. For example, 50 / 200
-    /// gives a scale of 0.25.
+    /// lvl is the level from before the latest xp gain, and afterAnswer == 1 means this call
+    /// follows a correct answer. The bar width is the fraction tokenXp / neededXp. For example,
+    /// 50 / 200 gives a scale of 0.25.
     /// </summary>
-    void setStatusBar(float lvl, int a)
+    void setStatusBar(float lvl, int afterAnswer)
     {
         neededXp = PlayerPrefs.GetFloat("NeededXp");
         tokenXp = PlayerPrefs.GetFloat("TokenXp");
@@ -928,7 +928,7 @@ public class QuizCreatorExpert : MonoBehaviour
         }
         else
         {
-            if (a == 1)
+            if (afterAnswer == 1)
             {
                 correctAnim.SetActive(true);
                 blackPanel.SetActive(true);

@@ -496,10 +496,10 @@ public class QuizCreatorHard : MonoBehaviour
 
 
 	/// <summary>
-	/// lvl is the level from before the XP change and a is 1 on a correct answer. The bar's width
-	/// is tokenXp / neededXp, so 50 of 200 gives 0.25.
+	/// lvl is the level from before the XP change and afterAnswer is 1 on a correct answer. The
+	/// bar's width is tokenXp / neededXp, so 50 of 200 gives 0.25.
 	/// </summary>
-	void setStatusBar(float lvl,int a)
+	void setStatusBar(float lvl,int afterAnswer)
 	{
 		neededXp = PlayerPrefs.GetFloat ("NeededXp");
 		tokenXp = PlayerPrefs.GetFloat ("TokenXp");
@@ -517,7 +517,7 @@ public class QuizCreatorHard : MonoBehaviour
 			lvlText.text = level.ToString();
 		} 
 		else {
-			if (a == 1) {
+			if (afterAnswer == 1) {
 				correctAnim.SetActive (true);
 				blackPanel.SetActive (true);
 				Invoke ("getNumbers",newQuestionDelayTime);

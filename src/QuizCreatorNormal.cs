@@ -623,10 +623,10 @@ public class QuizCreatorNormal : MonoBehaviour
 
     /// <summary>
     /// Redraws the XP bar from PlayerPrefs. After a level change, the level-up panel waits for
-    /// lvlCloseButton. Otherwise, when a is 1, the next question follows after
+    /// lvlCloseButton. Otherwise, when afterAnswer is 1, the next question follows after
     /// newQuestionDelayTime. Start passes 0, so nothing is scheduled from there.
     /// </summary>
-    private void setStatusBar(float lvl,int a)
+    private void setStatusBar(float lvl,int afterAnswer)
     {
         neededXp = PlayerPrefs.GetFloat("NeededXp");
         tokenXp = PlayerPrefs.GetFloat("TokenXp");
@@ -656,7 +656,7 @@ public class QuizCreatorNormal : MonoBehaviour
         else 
         {
             lvlUp = false;
-            if (a==1)
+            if (afterAnswer==1)
             {
                 correctAnim.SetActive(true);
                 blackPanel.SetActive(true);
