@@ -146,31 +146,31 @@ public class QuizCreatorExpert : MonoBehaviour
         // Random.Range with ints excludes the upper bound, so each operator code is 1 to 4 and
         // each operand is 1 to 98. Codes 1 and 2 are the + and - cases and 3 and 4 are the * and /
         // cases, per the inline comments.
-        int value1 = Random.Range(1, 5);
-        int value2 = Random.Range(1, 5);
+        int op1 = Random.Range(1, 5);
+        int op2 = Random.Range(1, 5);
         // When the second operator is 3, the first is always forced to 1. The pair (2,4) becomes
         // (1,4). Any later change to these pairs changes which of the branches below can run.
-        if (value2 == 3)
+        if (op2 == 3)
         {
-            value1 = 1;
+            op1 = 1;
         }
-        else if(value2 == 4 && value1 == 2)
+        else if(op2 == 4 && op1 == 2)
         {
-            value1 = 1;
+            op1 = 1;
         }
         n1 = Random.Range(1, 99);
         n2 = Random.Range(1, 99);
         n3 = Random.Range(1, 99);
 
-        if (value1 < 3 && value2 < 3)
+        if (op1 < 3 && op2 < 3)
         {
-            if (value1 == 1 && value2 == 1)//+ +
+            if (op1 == 1 && op2 == 1)//+ +
             {
                 answer = n1 + n2 + n3;
             }
             // Only the final result is kept positive: n3 is redrawn until n1 + n2 - n3 > 0. For
             // example, 40 + 30 = 70 accepts any n3 below 70.
-            if (value1 == 1 && value2 == 2)//+ -
+            if (op1 == 1 && op2 == 2)//+ -
             {
                 int x = 0;
                 n1 = Random.Range(1, 99);
@@ -192,7 +192,7 @@ public class QuizCreatorExpert : MonoBehaviour
                 }
                 answer = x - n3;
             }
-            if (value1 == 2 && value2 == 2)//- -
+            if (op1 == 2 && op2 == 2)//- -
             {
                 isOperationable = false;
                 n1 = Random.Range(1, 99);
@@ -217,7 +217,7 @@ public class QuizCreatorExpert : MonoBehaviour
                 }
                 answer = n1 - n2 - n3;
             }
-            if (value1 == 2 && value2 == 1)//- +
+            if (op1 == 2 && op2 == 1)//- +
             {
                 isOperationable = false;
                 int x = 0;
@@ -247,13 +247,13 @@ public class QuizCreatorExpert : MonoBehaviour
             setImages();
             // The operator codes index operatorIcon directly, so that array needs at least five
             // entries; index 0 is never used here.
-            opIconImg.sprite = operatorIcon[value1];
-            opIcon2Img.sprite = operatorIcon[value2];
+            opIconImg.sprite = operatorIcon[op1];
+            opIcon2Img.sprite = operatorIcon[op2];
             getAnswers(answer);
         }//çarpma ve bölme
-        else if (value1 > 2 && value2 > 2)
+        else if (op1 > 2 && op2 > 2)
         {
-            if (value1 == 3 && value2 == 3)//* *
+            if (op1 == 3 && op2 == 3)//* *
             {
                 isOperationable = false;
                 n1 = Random.Range(1, 99);
@@ -278,7 +278,7 @@ public class QuizCreatorExpert : MonoBehaviour
                 answer = n1 * n2 * n3;
                 Debug.Log(n1 + " * " + n2 + " * " + n3 + " = " + answer);
             }
-            if (value1 == 3 && value2 == 4)//* /
+            if (op1 == 3 && op2 == 4)//* /
             {
                 isOperationable = false;
                 int x = 0;
@@ -317,7 +317,7 @@ public class QuizCreatorExpert : MonoBehaviour
 
                 answer = x / n3;
             }
-            if (value1 == 4 && value2 == 3)/// *
+            if (op1 == 4 && op2 == 3)/// *
             {
                 isOperationable = false;
                 int x = 0;
@@ -356,7 +356,7 @@ public class QuizCreatorExpert : MonoBehaviour
                 }
                 answer = x * n3;
             }
-            if (value1 == 4 && value2 == 4)/// /
+            if (op1 == 4 && op2 == 4)/// /
             {
                 isOperationable = false;
                 bool check = false;
@@ -400,13 +400,13 @@ public class QuizCreatorExpert : MonoBehaviour
                 Debug.Log(n1 + " / " + n2 + " / " + n3 + " = " + answer);
             }
         }
-        else if (value1 < 3 && value2 > 2)
+        else if (op1 < 3 && op2 > 2)
         {
             // Here the * or / term sits on the right (n2 op n3) and is computed first. n1 is then
             // added to it or subtracted from it, so the shown order n1 op1 n2 op2 n3 follows
             // precedence.
             int x = 0;
-            if (value2 == 3)
+            if (op2 == 3)
             {
                 isOperationable = false;
                 n2 = Random.Range(1, 99);
@@ -425,7 +425,7 @@ public class QuizCreatorExpert : MonoBehaviour
                 }
                 x = n2 * n3;
             }
-            if (value2 == 4)
+            if (op2 == 4)
             {
                 isOperationable = false;
                 n2 = Random.Range(1, 99);
@@ -455,13 +455,13 @@ public class QuizCreatorExpert : MonoBehaviour
             }
 
 
-            if (value1 == 1)
+            if (op1 == 1)
             {
                 n1 = Random.Range(1, 99);
 
                 answer = x + n1;
             }
-            else if (value1 == 2)
+            else if (op1 == 2)
             {
                 isOperationable = false;
                 n1 = Random.Range(1, 99);
@@ -490,7 +490,7 @@ public class QuizCreatorExpert : MonoBehaviour
             // Mirror of the branch above: the * or / term is n1 op n2 on the left, and n3 is then
             // added or subtracted.
             int x = 0;
-            if (value1 == 3)
+            if (op1 == 3)
             {
                 isOperationable = false;
                 n1 = Random.Range(1, 99);
@@ -498,7 +498,7 @@ public class QuizCreatorExpert : MonoBehaviour
                 while (!isOperationable)
                 {
                     // A product of 1 leaves no positive difference for the - that follows.
-                    if (n1 * n2 > 5000 || (value2 == 2 && n1 * n2 == 1))
+                    if (n1 * n2 > 5000 || (op2 == 2 && n1 * n2 == 1))
                     {
                         n1 = Random.Range(1, 99);
                         n2 = Random.Range(1, 99);
@@ -511,7 +511,7 @@ public class QuizCreatorExpert : MonoBehaviour
                 x = n1 * n2;
                 Debug.Log(n1 + " * " + n2 + " = " + x);
             }
-            if (value1 == 4)
+            if (op1 == 4)
             {
                 isOperationable = false;
                 n1 = Random.Range(1, 99);
@@ -538,14 +538,14 @@ public class QuizCreatorExpert : MonoBehaviour
                 x = n1 / n2;
                 Debug.Log(n1 + " / " + n2 + " = " + x);
             }
-            if (value2 == 1)
+            if (op2 == 1)
             {
                 n3 = Random.Range(1, 99);
 
                 answer = x + n3;
 
             }
-            else if (value2 == 2)
+            else if (op2 == 2)
             {
                 isOperationable = false;
                 n3 = Random.Range(1, 99);
@@ -567,8 +567,8 @@ public class QuizCreatorExpert : MonoBehaviour
         // The shared display step runs after every branch. The + and - branch above has already
         // done it once, so that question is shown and its choices are filled twice.
         setImages();
-        opIconImg.sprite = operatorIcon[value1];
-        opIcon2Img.sprite = operatorIcon[value2];
+        opIconImg.sprite = operatorIcon[op1];
+        opIcon2Img.sprite = operatorIcon[op2];
         getAnswers(answer);
     }
 

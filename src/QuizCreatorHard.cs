@@ -122,15 +122,15 @@ public class QuizCreatorHard : MonoBehaviour
 	void getNumbers()
 	{
 		wrongRight = 0;
-		// The int overload of Random.Range excludes its upper bound, so a is 1 to 4 and each
+		// The int overload of Random.Range excludes its upper bound, so op is 1 to 4 and each
 		// operand is 1 to 998, always one to three digits as setImages expects.
-		int a = Random.Range(1, 5);
+		int op = Random.Range(1, 5);
 
 		n1 = Random.Range(1, 999);
 		n2 = Random.Range(1, 999);
 
-		if (a == 1) { answer = n1 + n2; }
-		if (a == 2)
+		if (op == 1) { answer = n1 + n2; }
+		if (op == 2)
 		{
 			// Redraws until n1 is greater than n2, so a subtraction answer is always at least 1.
 			isOperationable = false;
@@ -147,7 +147,7 @@ public class QuizCreatorHard : MonoBehaviour
 			}
 			answer = n1 - n2;
 		}
-		if (a == 3)
+		if (op == 3)
 		{
 			// Redraws until the product is at most 5000, which keeps both operands small; for
 			// example 50 * 100 = 5000 is allowed.
@@ -165,7 +165,7 @@ public class QuizCreatorHard : MonoBehaviour
 			}
 			answer = n1 * n2;
 		}
-		if (a == 4)
+		if (op == 4)
 		{
 			// Redraws until n2 divides n1 exactly, so the answer is a whole number; n2 is never 0,
 			// so the modulo cannot divide by zero.
@@ -185,9 +185,9 @@ public class QuizCreatorHard : MonoBehaviour
 		}
 		Debug.Log(n1 +"  "+ n2);
 		setImages ();
-		// a runs from 1 to 4, so operatorIcon must hold at least five sprites; index 0 is never
+		// op runs from 1 to 4, so operatorIcon must hold at least five sprites; index 0 is never
 		// used.
-		opIconImg.sprite = operatorIcon [a];
+		opIconImg.sprite = operatorIcon [op];
 		getAnswers(answer);
 	}
 
