@@ -810,26 +810,26 @@ public class QuizCreatorExpert : MonoBehaviour
 
         // answers always holds four entries at this point, since each range path adds the correct
         // value plus three others.
-        int[] cvp = new int[4];
+        int[] values = new int[4];
         int y = 0;
         foreach (int item in answers)
         {
-            cvp[y] = item;
+            values[y] = item;
             y++;
         }
-        ArrayList cvl = new ArrayList();
-        int rr = 0;
-        int rC = 0;
+        ArrayList orderChecker = new ArrayList();
+        int slot = 0;
+        int placed = 0;
         // Each of the four choices goes to a distinct random slot. The correct answer is not
         // always in the first slot.
-        while (rC < 4)
+        while (placed < 4)
         {
-            rr = Random.Range(0, 4);
-            if (!cvl.Contains(rr))
+            slot = Random.Range(0, 4);
+            if (!orderChecker.Contains(slot))
             {
-                answerTexts[rr].text = cvp[rC].ToString();
-                cvl.Add(rr);
-                rC++;
+                answerTexts[slot].text = values[placed].ToString();
+                orderChecker.Add(slot);
+                placed++;
             }
         }
         stopTime = true;
@@ -839,7 +839,7 @@ public class QuizCreatorExpert : MonoBehaviour
         // enable-time behavior runs again.
         questionIcon.SetActive(false);
         questionIcon.SetActive(true);
-        cvl.Clear();
+        orderChecker.Clear();
         answers.Clear();
         Debug.Log(correct);
     }
