@@ -256,12 +256,12 @@ public class QuizCreator : MonoBehaviour
         {
             answers.Add(correct);
             bool check = true;
-            bool negative = true;
+            bool plus = true;
             // An answer of 2 has no lower decoy above 1, so it takes three higher ones instead of
             // one lower and two higher.
             if (correct - 1 == 1)
             {
-                negative = true;
+                plus = true;
             }
             else
             {
@@ -276,11 +276,11 @@ public class QuizCreator : MonoBehaviour
                         check = false;
                     }
                 }
-                negative = false;
+                plus = false;
             }
 
 
-            if (negative)
+            if (plus)
             {
                 for (int i = 0; i < 3; i++)
                 {

@@ -333,11 +333,11 @@ public class QuizCreatorBlank : MonoBehaviour
         {
             answers.Add(correct);
             bool check = true;
-            bool negative = true;
+            bool plus = true;
             // An answer of 2 has no lower decoy above 1, so three higher ones are used.
             if (correct - 1 == 1)
             {
-                negative = true;
+                plus = true;
             }
             else
             {
@@ -352,11 +352,11 @@ public class QuizCreatorBlank : MonoBehaviour
                         check = false;
                     }
                 }
-                negative = false;
+                plus = false;
             }
 
 
-            if (negative)
+            if (plus)
             {
                 for (int i = 0; i < 3; i++)
                 {

@@ -284,10 +284,10 @@ public class QuizCreatorHard : MonoBehaviour
 			answers.Add(correct);
 			for (int i = 0; i < 3; i++)
 			{
-				int ans = Random.Range(1, 6);
-				if (!answers.Contains(correct+ans))
+				int rnd = Random.Range(1, 6);
+				if (!answers.Contains(correct+rnd))
 				{
-					answers.Add(correct + ans);
+					answers.Add(correct + rnd);
 				}
 				else
 				{
@@ -299,39 +299,39 @@ public class QuizCreatorHard : MonoBehaviour
 		{
 			answers.Add(correct);
 			bool getAns = true;
-			bool getAns2 = true;
+			bool plus = true;
 
 			// When the answer is 2 there is no distractor below it that is greater than 1, so all
 			// three are drawn above it.
 			if (correct - 1 == 1) {
-				getAns2 = true;
+				plus = true;
 			}
 			else {
 				while (getAns) {
-					int ans = Random.Range (1, 6);
+					int rnd = Random.Range (1, 6);
 					// One distractor goes below the answer but never below 2; for 20 it is 15 to
 					// 19, and the other two are 21 to 28.
-					if (!answers.Contains (correct - ans) && (correct - ans) >1) {
-						answers.Add (correct - ans);
+					if (!answers.Contains (correct - rnd) && (correct - rnd) >1) {
+						answers.Add (correct - rnd);
 						getAns = false;
 					}
 				}
-				getAns2 = false;
+				plus = false;
 			}
-			if (getAns2) {
+			if (plus) {
 				for (int i = 0; i < 3; i++) {
-					int ans = Random.Range (1, 9);
-					if (!answers.Contains (correct + ans)) {
-						answers.Add (correct + ans);
+					int rnd = Random.Range (1, 9);
+					if (!answers.Contains (correct + rnd)) {
+						answers.Add (correct + rnd);
 					} else {
 						i--;
 					}
 				}
 			} else {
 				for (int i = 0; i < 2; i++) {
-					int ans = Random.Range (1, 9);
-					if (!answers.Contains (correct + ans)) {
-						answers.Add (correct + ans);
+					int rnd = Random.Range (1, 9);
+					if (!answers.Contains (correct + rnd)) {
+						answers.Add (correct + rnd);
 					} else {
 						i--;
 					}
@@ -345,19 +345,19 @@ public class QuizCreatorHard : MonoBehaviour
 			bool getAns = true;
 			while (getAns)
 			{
-				int ans = Random.Range(1, 15);
-				if (!answers.Contains(correct - ans) && correct - ans > 1)
+				int rnd = Random.Range(1, 15);
+				if (!answers.Contains(correct - rnd) && correct - rnd > 1)
 				{
-					answers.Add(correct - ans);
+					answers.Add(correct - rnd);
 					getAns = false;
 				}
 			}
 			for (int i = 0; i < 2; i++)
 			{
-				int ans = Random.Range(1, 20);
-				if (!answers.Contains(correct + ans))
+				int rnd = Random.Range(1, 20);
+				if (!answers.Contains(correct + rnd))
 				{
-					answers.Add(correct + ans);
+					answers.Add(correct + rnd);
 				}
 				else
 				{
@@ -372,19 +372,19 @@ public class QuizCreatorHard : MonoBehaviour
 			bool getAns = true;
 			while (getAns)
 			{
-				int ans = Random.Range(1, 25);
-				if (!answers.Contains(correct - ans) && correct - ans > 1)
+				int rnd = Random.Range(1, 25);
+				if (!answers.Contains(correct - rnd) && correct - rnd > 1)
 				{
-					answers.Add(correct - ans);
+					answers.Add(correct - rnd);
 					getAns = false;
 				}
 			}
 			for (int i = 0; i < 2; i++)
 			{
-				int ans = Random.Range(1, 30);
-				if (!answers.Contains(correct + ans))
+				int rnd = Random.Range(1, 30);
+				if (!answers.Contains(correct + rnd))
 				{
-					answers.Add(correct + ans);
+					answers.Add(correct + rnd);
 				}
 				else
 				{

@@ -422,25 +422,25 @@ public class QuizCreatorNormal : MonoBehaviour
         if (correct !=1 && correct <= 30)
         {
             answers.Add(correct);
-            bool got = true;
-            bool got1 = true;
+            bool check = true;
+            bool plus = true;
             // For 2 no smaller value above 1 exists, so it gets three larger distractors instead.
             // For 3, only 2 qualifies below.
             if (correct - 1 != 1)
             {
-                while (got)
+                while (check)
                 {
                     int sayi = Random.Range(1, 6);
                     if (answers.Contains((correct - sayi)) == false && (correct - sayi)>1)
                     {
                         answers.Add(correct - sayi);
-                        got = false;
+                        check = false;
                     }
                 }
-                got1 = false;
+                plus = false;
             }
 
-            if (got1)
+            if (plus)
             {
                 for (int i = 0; i < 3; i++)
                 {
@@ -475,14 +475,14 @@ public class QuizCreatorNormal : MonoBehaviour
         if (correct > 30 && correct <= 60)
         {
             answers.Add(correct);
-            bool bol = true;
-            while (bol)
+            bool check = true;
+            while (check)
             {
                 int rand = Random.Range(1, 15);
                 if (answers.Contains(correct - rand) == false && (correct - rand)>1)
                 {
                     answers.Add(correct - rand);
-                    bol = false;
+                    check = false;
                 }
             }
 
@@ -504,14 +504,14 @@ public class QuizCreatorNormal : MonoBehaviour
         if (correct > 60)
         {
             answers.Add(correct);
-            bool bol = true;
-            while (bol)
+            bool check = true;
+            while (check)
             {
                 int rand = Random.Range(1, 25);
                 if (answers.Contains((correct - rand)) == false && (correct - rand) > 1)
                 {
                     answers.Add(correct - rand);
-                    bol = false;
+                    check = false;
                 }
             }
 
