@@ -47,7 +47,7 @@ public class QuizCreator : MonoBehaviour
     private bool isOperationable;
     private int answer;
     private ArrayList answers = new ArrayList();
-    private bool stopTime;
+    private bool clockRunning;
     public string zoneId;
 
     [SerializeField]
@@ -75,7 +75,7 @@ public class QuizCreator : MonoBehaviour
     }
     void Start()
     {
-        stopTime = true;
+        clockRunning = true;
         isOperationable = false;
         // The first question is built before the swap-in cover is hidden, so the buttons are
         // already filled when it disappears.
@@ -110,9 +110,9 @@ public class QuizCreator : MonoBehaviour
         }
         else
         {
-            // stopTime is true while a question is open and false after a correct answer, so the
-            // clock freezes during the correct animation.
-            if(maxTime != 0 && stopTime)
+            // clockRunning is true while a question is open and false after a correct answer, so
+            // the clock freezes during the correct animation.
+            if(maxTime != 0 && clockRunning)
             {
                 maxTime -= Time.deltaTime;
             }
@@ -390,7 +390,7 @@ public class QuizCreator : MonoBehaviour
                 b++;
             }
         }
-        stopTime = true;
+        clockRunning = true;
         correctAnim.SetActive(false);
         blackPanel.SetActive(false);
         // Turning the icon off and on again restarts its animation for each new question.
@@ -509,7 +509,7 @@ public class QuizCreator : MonoBehaviour
         {
             playCorrectSound();
             // Freezes the timer until getNumbers reopens the clock with the next question.
-            stopTime = false;
+            clockRunning = false;
         }
         else
         {
@@ -522,7 +522,7 @@ public class QuizCreator : MonoBehaviour
         if (Int32.Parse(answerTexts[1].text) == answer)
         {
             playCorrectSound();
-            stopTime = false;
+            clockRunning = false;
         }
         else
         {
@@ -535,7 +535,7 @@ public class QuizCreator : MonoBehaviour
         if (Int32.Parse(answerTexts[2].text) == answer)
         {
             playCorrectSound();
-            stopTime = false;
+            clockRunning = false;
         }
         else
         {
@@ -548,7 +548,7 @@ public class QuizCreator : MonoBehaviour
         if (Int32.Parse(answerTexts[3].text) == answer)
         {
             playCorrectSound();
-            stopTime = false;
+            clockRunning = false;
         }
         else
         {

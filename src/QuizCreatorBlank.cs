@@ -50,7 +50,7 @@ public class QuizCreatorBlank : MonoBehaviour
     private bool isOperationable;
     private int answer;
     private ArrayList answers = new ArrayList();
-    private bool stopTime;
+    private bool clockRunning;
     private int answerRight;
     public string zoneId;
 
@@ -83,7 +83,7 @@ public class QuizCreatorBlank : MonoBehaviour
 
     void Start()
     {
-        stopTime = true;
+        clockRunning = true;
         isOperationable = false;
         getNumbers();
         answerRight = 0;
@@ -117,7 +117,7 @@ public class QuizCreatorBlank : MonoBehaviour
         {
             // The clock only runs while a question is open; a correct answer stops it until the
             // next question.
-            if (maxTime != 0 && stopTime)
+            if (maxTime != 0 && clockRunning)
             {
                 maxTime -= Time.deltaTime;
             }
@@ -468,7 +468,7 @@ public class QuizCreatorBlank : MonoBehaviour
                 b++;
             }
         }
-        stopTime = true;
+        clockRunning = true;
         correctAnim.SetActive(false);
         blackPanel.SetActive(false);
         // Turning the icon off and on restarts its animation for each question.
@@ -585,8 +585,8 @@ public class QuizCreatorBlank : MonoBehaviour
         if (Int32.Parse(answerTexts[0].text) == answer)
         {
             playCorrectSound();
-            // The timer stays frozen until the next question sets stopTime again.
-            stopTime = false;
+            // The timer stays frozen until the next question sets clockRunning again.
+            clockRunning = false;
         }
         else
         {
@@ -599,7 +599,7 @@ public class QuizCreatorBlank : MonoBehaviour
         if (Int32.Parse(answerTexts[1].text) == answer)
         {
             playCorrectSound();
-            stopTime = false;
+            clockRunning = false;
         }
         else
         {
@@ -612,7 +612,7 @@ public class QuizCreatorBlank : MonoBehaviour
         if (Int32.Parse(answerTexts[2].text) == answer)
         {
             playCorrectSound();
-            stopTime = false;
+            clockRunning = false;
         }
         else
         {
@@ -625,7 +625,7 @@ public class QuizCreatorBlank : MonoBehaviour
         if (Int32.Parse(answerTexts[3].text) == answer)
         {
             playCorrectSound();
-            stopTime = false;
+            clockRunning = false;
         }
         else
         {

@@ -55,7 +55,7 @@ public class QuizCreatorExpert : MonoBehaviour
     private int result;
     private bool isOperationable;
     private int answer;
-    private bool stopTime;
+    private bool clockRunning;
 
     [SerializeField] private GameObject gameOverPanel;
     [SerializeField] private GameObject showVideoButton;
@@ -89,7 +89,7 @@ public class QuizCreatorExpert : MonoBehaviour
     private void Start()
     {
         // Starts the countdown for the first question.
-        stopTime = true;
+        clockRunning = true;
         isOperationable = false;
         getNumbers();
 
@@ -111,7 +111,7 @@ public class QuizCreatorExpert : MonoBehaviour
     }
 
     /// <summary>
-    /// The countdown runs only while stopTime is true. getAnswers sets it true for each new
+    /// The countdown runs only while clockRunning is true. getAnswers sets it true for each new
     /// question, and a correct answer sets it false so the clock holds during the reward animation.
     /// </summary>
     private void Update()
@@ -127,7 +127,7 @@ public class QuizCreatorExpert : MonoBehaviour
             getNumbers();
             return;
         }
-        if (maxTime != 0 && stopTime)
+        if (maxTime != 0 && clockRunning)
         {
             maxTime -= Time.deltaTime;
         }
@@ -832,7 +832,7 @@ public class QuizCreatorExpert : MonoBehaviour
                 placed++;
             }
         }
-        stopTime = true;
+        clockRunning = true;
         correctAnim.SetActive(false);
         blackPanel.SetActive(false);
         // Turning the icon off and on again re-enables it for each new question, so its
@@ -952,7 +952,7 @@ public class QuizCreatorExpert : MonoBehaviour
         if (int.Parse(answerTexts[0].text) == answer)
         {
             playCorrectSound();
-            stopTime = false;
+            clockRunning = false;
         }
         else
         {
@@ -965,7 +965,7 @@ public class QuizCreatorExpert : MonoBehaviour
         if (int.Parse(answerTexts[1].text) == answer)
         {
             playCorrectSound();
-            stopTime = false;
+            clockRunning = false;
         }
         else
         {
@@ -977,7 +977,7 @@ public class QuizCreatorExpert : MonoBehaviour
         if (int.Parse(answerTexts[2].text) == answer)
         {
             playCorrectSound();
-            stopTime = false;
+            clockRunning = false;
         }
         else
         {
@@ -989,7 +989,7 @@ public class QuizCreatorExpert : MonoBehaviour
         if (int.Parse(answerTexts[3].text) == answer)
         {
             playCorrectSound();
-            stopTime = false;
+            clockRunning = false;
         }
         else
         {

@@ -43,7 +43,7 @@ public class QuizCreatorHard : MonoBehaviour
 	int result;
 	bool isOperationable;
 	int answer;
-	bool stopTime;
+	bool clockRunning;
 	public string zoneId;
 	ArrayList answers = new ArrayList();
 
@@ -55,7 +55,7 @@ public class QuizCreatorHard : MonoBehaviour
 
 	void Start()
 	{
-		stopTime = true;
+		clockRunning = true;
 		isOperationable = false;
 		getNumbers ();
 		if (sceneSwapIn != null) {
@@ -84,9 +84,9 @@ public class QuizCreatorHard : MonoBehaviour
 
 		if (maxTime != 0)
 		{
-			// The timer runs only while stopTime is true; a correct answer sets it false, which
+			// The timer runs only while clockRunning is true; a correct answer sets it false, which
 			// pauses the clock until getAnswers sets it true for the next question.
-			if (stopTime) {
+			if (clockRunning) {
 				maxTime -= Time.deltaTime;
 			}
 		}
@@ -414,7 +414,7 @@ public class QuizCreatorHard : MonoBehaviour
 				k++;
 			}
 		}
-		stopTime = true;
+		clockRunning = true;
 		correctAnim.SetActive(false);
 		blackPanel.SetActive(false);
 		// Deactivating and reactivating the icon makes it run its enable behaviour again for each
@@ -542,7 +542,7 @@ public class QuizCreatorHard : MonoBehaviour
 		if (int.Parse(answerTexts[0].text) == answer)
 		{
 			playCorrectSound();
-			stopTime = false;
+			clockRunning = false;
 		}
 		else
 		{
@@ -554,7 +554,7 @@ public class QuizCreatorHard : MonoBehaviour
 		if (int.Parse(answerTexts[1].text) == answer)
 		{
 			playCorrectSound();
-			stopTime = false;
+			clockRunning = false;
 		}
 		else
 		{
@@ -566,7 +566,7 @@ public class QuizCreatorHard : MonoBehaviour
 		if (int.Parse(answerTexts[2].text) == answer)
 		{
 			playCorrectSound();
-			stopTime = false;
+			clockRunning = false;
 		}
 		else
 		{
@@ -578,7 +578,7 @@ public class QuizCreatorHard : MonoBehaviour
 		if (int.Parse(answerTexts[3].text) == answer)
 		{
 			playCorrectSound();
-			stopTime = false;
+			clockRunning = false;
 		}
 		else
 		{

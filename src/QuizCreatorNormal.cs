@@ -68,7 +68,7 @@ public class QuizCreatorNormal : MonoBehaviour
     private int result;
     private bool isOperationable;
     private int answer;
-    private bool stopTime;
+    private bool clockRunning;
     private Scene scene;
     public string zoneId;
     private float lvl;
@@ -102,7 +102,7 @@ public class QuizCreatorNormal : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        stopTime = true;
+        clockRunning = true;
         leftHeart = 10;
         isOperationable = false;
         getNumbers();
@@ -155,9 +155,9 @@ public class QuizCreatorNormal : MonoBehaviour
         }
 
 
-        // stopTime true means the clock runs. A correct answer sets it false, pausing the clock
-        // until getAnswers restarts it.
-        if (maxTime != 0 && stopTime)
+        // A correct answer sets clockRunning false, pausing the clock until getAnswers restarts
+        // it.
+        if (maxTime != 0 && clockRunning)
         {
             maxTime -= Time.deltaTime;
         }
@@ -556,7 +556,7 @@ public class QuizCreatorNormal : MonoBehaviour
         }
 
         // Restarts the countdown for the new question.
-        stopTime = true;
+        clockRunning = true;
         correctAnim.SetActive(false);
         blackPanel.SetActive(false);
         questionIcon.SetActive(false);
@@ -713,8 +713,8 @@ public class QuizCreatorNormal : MonoBehaviour
         {
             playCorrectSound();
             // This runs after playCorrectSound. The next question comes via a delayed Invoke that
-            // sets stopTime back to true.
-            stopTime = false;
+            // sets clockRunning back to true.
+            clockRunning = false;
         }
         else
         {
@@ -727,7 +727,7 @@ public class QuizCreatorNormal : MonoBehaviour
         if (int.Parse(answerTexts[1].text) == answer)
         {
             playCorrectSound();
-            stopTime = false;
+            clockRunning = false;
         }
         else
         {
@@ -740,7 +740,7 @@ public class QuizCreatorNormal : MonoBehaviour
         if (int.Parse(answerTexts[2].text) == answer)
         {
             playCorrectSound();
-            stopTime = false;
+            clockRunning = false;
         }
         else
         {
@@ -753,7 +753,7 @@ public class QuizCreatorNormal : MonoBehaviour
         if (int.Parse(answerTexts[3].text) == answer)
         {
             playCorrectSound();
-            stopTime = false;
+            clockRunning = false;
         }
         else
         {
