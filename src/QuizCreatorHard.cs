@@ -506,7 +506,7 @@ public class QuizCreatorHard : MonoBehaviour
 		level = PlayerPrefs.GetFloat ("CurrentLevel");
 		xpStatusText.text = tokenXp.ToString ("0") + " / " + neededXp.ToString ();
 		levelText.text = " - Level " + level.ToString () + " - ";
-		xpStatusBar.transform.localScale = new Vector3 ((((tokenXp) / (neededXp))), 1, 1);
+		xpStatusBar.transform.localScale = new Vector3 (tokenXp / neededXp, 1, 1);
 		// On a level-up, the next question waits for lvlCloseButton instead of being scheduled
 		// here.
 		if ( lvl != level ) {
